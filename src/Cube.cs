@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Cube : MonoBehaviour
+{
+    private void Start()
+    {
+        GetComponent<MeshRenderer>().material.color = UIManager.Instance.TableColor();
+    }
+}

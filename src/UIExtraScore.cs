@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class UIExtraScore : MonoBehaviour
+{
+    private void Start()
+    {
+    }
+
+    private void Update()
+    {
+        
+    }
+}
