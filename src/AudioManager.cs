@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 
+[DefaultExecutionOrder(-1)]
 public sealed class AudioManager : MonoBehaviour
 {
     public Transform _root { get; set; }

@@ -89,10 +89,9 @@ public sealed class UIManager : MonoBehaviour
         _bgArray = Resources.LoadAll<Sprite>("BG");
         _planeArray = Resources.LoadAll<Sprite>("Plane");
 
-        CameraFixed();
-
         _cameraT = _root.Find("Main Camera");
         _weaponT = _root.Find("Catapult0");
+        CameraFixed();
         _selectT = _root.Find("Canvas/Select");
         _buttonArray = _root.Find("Canvas").GetComponentsInChildren<ButtonEnhanced>();
         _moveArray = _root.Find("Canvas").GetComponentsInChildren<UIMove>();
@@ -577,10 +576,9 @@ public sealed class UIManager : MonoBehaviour
     {
         if (Screen.height == 2240 || Screen.width == 2240)
         {
-            return;
+            // 2240-pixel screens keep the default layout
         }
-
-        if (1.800f < Screen.height * 1.0f / Screen.width)
+        else if (1.800f < Screen.height * 1.0f / Screen.width)
         {
             Camera.main.fieldOfView = FOV[0];
             _cameraY = CAMERA_Y[0];
