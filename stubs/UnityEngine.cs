@@ -380,7 +380,7 @@ namespace UnityEngine
         /// <summary>Destroys every object and asset, and starts time, input and the SDKs afresh, as a new launch does.</summary>
         public static void Reset()
         {
-            _objects.ToList().ForEach(Destroy);
+            _objects.Where(gameObject => gameObject.transform.parent == null).ToList().ForEach(MarkDestroyed);
             _objects.Clear();
             _scripts.Clear();
             _coroutines.Clear();
@@ -552,9 +552,7 @@ namespace UnityEngine
 
         internal static void Destroy(GameObject gameObject)
         {
-            gameObject._destroyed = true;
-            gameObject._components.ForEach(component => component._destroyed = true);
-            gameObject.transform._children.ForEach(child => Destroy(child.gameObject));
+            MarkDestroyed(gameObject);
             StopInactive();
         }
 
@@ -596,6 +594,13 @@ namespace UnityEngine
                 Guard(() => result = method.Invoke(script, method.GetParameters().Length == 0 ? null : new[] { value }));
             }
             return result;
+        }
+
+        private static void MarkDestroyed(GameObject gameObject)
+        {
+            gameObject._destroyed = true;
+            gameObject._components.ForEach(component => component._destroyed = true);
+            gameObject.transform._children.ForEach(child => MarkDestroyed(child.gameObject));
         }
 
         private static bool Live(MonoBehaviour script)
