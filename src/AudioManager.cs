@@ -144,7 +144,7 @@ public sealed class AudioManager : MonoBehaviour
 
     private AudioClip AudioClipGet(bool isPlane, int index)
     {
-        return isPlane ? _potAudioClipArray[1][index][Random.Range(0, _potAudioClipArray[1][index].Length)] : _potAudioClipArray[0][index][Random.Range(0, _potAudioClipArray[0][index].Length)];
+        return isPlane ? _potAudioClipArray[0][index][Random.Range(0, _potAudioClipArray[0][index].Length)] : _potAudioClipArray[1][index][Random.Range(0, _potAudioClipArray[1][index].Length)];
     }
 
     private bool AudioSwitch()

@@ -91,6 +91,10 @@ public sealed class DataManager : MonoBehaviour
                 Application.Quit();
             }
         }
+        else
+        {
+            j = 0;
+        }
     }
 
     public void BestScoreSave(int score)

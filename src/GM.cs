@@ -143,6 +143,10 @@ public sealed class GM : MonoBehaviour
 
             }
         }
+        else
+        {
+            j = 0;
+        }
         #endregion
     }
 

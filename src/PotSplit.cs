@@ -39,8 +39,8 @@ public sealed class PotSplit : MonoBehaviour
             for (i = 0; i < _meshRendererArray.Length; i++)
             {
                 _meshRendererArray[i].material.color = _tempC;
-                yield return null;
             }
+            yield return null;
         }
         gameObject.SetActive(false);
     }

@@ -519,6 +519,7 @@ public sealed class UIManager : MonoBehaviour
     public void ExtraText(int type)
     {
         _extra.text = _extraScoreText[type];
+        StopCoroutine(EXTRA);
         StartCoroutine(EXTRA, _extra.transform);
     }
 

@@ -16,6 +16,7 @@ public sealed class UIMove : MonoBehaviour
     public void MoveStart(bool isX, float target)
     {
         _isX = isX;
+        StopCoroutine(_movement);
         StartCoroutine(_movement, target);
     }
     private IEnumerator Movement(float target)

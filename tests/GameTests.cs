@@ -74,7 +74,10 @@ public sealed class GameTests
     public void NewGameResetsTheProgressAndStartsStageOne()
     {
         Load(("BulletCount", 7), ("ScoreCount", 90), ("StageCount", 12));
+        Click(1, 3);
         NewGame();
+        Assert.Equal(new Vector3(1, 1, 1), Canvas("Button1").localScale);
+        Assert.Single(Regex.Matches(Log, "Umeng event 0"));
         Assert.Equal(new[] { 20, 0, 0 }, Progress());
         Assert.Contains("Umeng event 0\nUmeng event 1 {bulletType: 5}", Log);
         Assert.Equal(0, _root.GetComponent<AudioSource>().volume);
@@ -122,7 +125,7 @@ public sealed class GameTests
         Shoot();
         GameObject bullet = Bullets[0].gameObject;
         Engine.Collide(bullet, Pots[0]);
-        Assert.Contains("Sound: Ceramics0 plays", Log);
+        Assert.Contains("Sound: Ceramics0 plays BulletCeramics", Log);
         Quaternion stopped = bullet.transform.rotation;
         Engine.Frames(5);
         Assert.Equal(stopped, bullet.transform.rotation);
@@ -140,19 +143,16 @@ public sealed class GameTests
         Transform split = pots[0].transform.parent.Find("01");
         Break(pots[0]);
         Break(pots[1]);
-        Assert.Contains("Sound: Plastic0 plays", Log);
-        Assert.Contains("Sound: Wood1 plays", Log);
+        Assert.Contains("Sound: Plastic0 plays PlanePlastic", Log);
+        Assert.Contains("Sound: Wood1 plays PlaneWood", Log);
         Assert.Equal("3", Text("Bullet/PotCount"));
         Assert.True(split.gameObject.activeSelf && !pots[0].activeSelf);
         Assert.All(split.GetComponentsInChildren<Rigidbody>(), piece => Assert.False(piece.isKinematic));
         Engine.Frames(50);
-        Assert.InRange(pots[1].GetComponent<MeshRenderer>().material.color.a, 0.4f, 0.6f);
+        Assert.All(split.GetComponentsInChildren<MeshRenderer>().Append(pots[1].GetComponent<MeshRenderer>()), piece => Assert.InRange(piece.material.color.a, 0.4f, 0.6f));
         Assert.Equal("20", Text("ScoreCount"));
         Engine.Frames(60);
-        Assert.False(pots[1].activeSelf);
-        Assert.True(split.GetChild(2).GetComponent<MeshRenderer>().material.color.a < 1);
-        Engine.Frames(200);
-        Assert.False(split.gameObject.activeSelf);
+        Assert.False(pots[1].activeSelf || split.gameObject.activeSelf);
     }
 
     [Theory]
@@ -315,6 +315,8 @@ public sealed class GameTests
         Assert.Equal(Color.white, Canvas("FPSCount").GetComponent<Text>().color);
         Assert.False(Engine.QuitRequested);
         Engine.Key(KeyCode.Escape, 120);
+        Assert.False(Engine.QuitRequested);
+        Engine.Key(KeyCode.Escape, 121);
         Assert.True(Engine.QuitRequested);
         Assert.Equal(new[] { 0, 0, 5 }, new[] { "BestScore", "Guide", "BulletType" }.Select(key => PlayerPrefs.GetInt(key, -1)));
     }
