@@ -47,7 +47,7 @@ public sealed class AudioManager : MonoBehaviour
         _shoot = _root.Find("Player").GetComponent<AudioSource>();
     }
 
-    public void Titel()
+    public void Title()
     {
         StartCoroutine(TITLE_CHANGE);
     }
@@ -79,7 +79,7 @@ public sealed class AudioManager : MonoBehaviour
         }
     }
 
-    public void StarT()
+    public void GameStart()
     {
         if (AudioSwitch())
         {

@@ -195,16 +195,16 @@ public sealed class DataManager : MonoBehaviour
         _stageArray[49] = new PotStage[8] { new PotStage(false, -7, 7, 0, 0, 0, 0, 750), new PotStage(false, 7, -7, 0, 0, 0, 0, 750), new PotStage(false, 0, 0, .45f, 3.45f, 0, 0, 240), new PotStage(true, -5, -3, 0, 0, 0, 0, 120), new PotStage(true, -3, -1, 0, 0, 0, 0, 120), new PotStage(true, -1, 1, 0, 0, 0, 0, 120), new PotStage(true, 1, 3, 0, 0, 0, 0, 120), new PotStage(true, 3, 5, 0, 0, 0, 0, 120) };
     }
 
-    public void DateSave(int bulletCount, int scoreCount, int stageIndex)
+    public void DataSave(int bulletCount, int scoreCount, int stageIndex)
     {
         PlayerPrefs.SetInt(BULLET_COUNT, _inf[0] = bulletCount);
         PlayerPrefs.SetInt(SCORE_COUNT, _inf[1] = scoreCount);
         PlayerPrefs.SetInt(STAGE_COUNT, _inf[2] = stageIndex);
     }
 
-    public void DateClear()
+    public void DataClear()
     {
-        DateSave(DEFAULT_INF[0], DEFAULT_INF[1], DEFAULT_INF[2]);
+        DataSave(DEFAULT_INF[0], DEFAULT_INF[1], DEFAULT_INF[2]);
     }
 
     private static DataManager GetInstance()

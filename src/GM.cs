@@ -28,7 +28,7 @@ public sealed class GM : MonoBehaviour
     private readonly Vector3 _magazinePosition = new Vector3(0, -2, -25);
 
 
-    private const string CREAT = "Creat";
+    private const string CREATE = "Create";
     private const string OVER = "Over";
     private const string GUIDE = "Guide";
     private const string SKIN_TYPE = "SkinType";
@@ -164,23 +164,23 @@ public sealed class GM : MonoBehaviour
             CancelInvoke(OVER);
         }
 
-        Invoke(CREAT, 2f);
+        Invoke(CREATE, 2f);
     }
     #endregion
 
-    #region === StageCreat ===
+    #region === StageCreate ===
     /// <summary>
     /// 開啟下一關
     /// </summary>
-    private void Creat()
+    private void Create()
     {
-        StageCreat(_stageIndex);
+        StageCreate(_stageIndex);
     }
 
     /// <summary>
     /// 開啟指定關
     /// </summary>
-    public void StageCreat(int stageIndex)
+    public void StageCreate(int stageIndex)
     {
         _stageIndex = stageIndex;
 
@@ -201,7 +201,7 @@ public sealed class GM : MonoBehaviour
             UIManager.Instance.StageUpdate(_stageIndex);
             if (0 < _stageIndex && 45 > _stageIndex && 0 == _stageIndex % 5)
             {
-                DateSave(_bulletCount + _addBullet, _scoreCount, _stageIndex);
+                DataSave(_bulletCount + _addBullet, _scoreCount, _stageIndex);
                 _bulletCount += _addBullet;
                 UIManager.Instance.BulletAdd(_addBullet);
                 _addBullet += 2;
@@ -211,7 +211,7 @@ public sealed class GM : MonoBehaviour
         }
         else
         {
-            DateClear();
+            DataClear();
             Over();
         }
     }
@@ -447,11 +447,11 @@ public sealed class GM : MonoBehaviour
     #endregion
     #endregion
     #region === DataManager ===
-    #region === DateSave ===
+    #region === DataSave ===
     /// <summary>
     /// 儲存玩家進度
     /// </summary>
-    public void DateSave(int bulletCount, int scoreCount, int stageIndex)
+    public void DataSave(int bulletCount, int scoreCount, int stageIndex)
     {
         PlayerPrefs.SetInt(BULLET_COUNT, _inf[0] = bulletCount);
         PlayerPrefs.SetInt(SCORE_COUNT, _inf[1] = scoreCount);
@@ -459,13 +459,13 @@ public sealed class GM : MonoBehaviour
     }
     #endregion
 
-    #region === DateClear ===
+    #region === DataClear ===
     /// <summary>
     /// 清除玩家存檔
     /// </summary>
-    public void DateClear()
+    public void DataClear()
     {
-        DateSave(DEFAULT_INF[0], DEFAULT_INF[1], DEFAULT_INF[2]);
+        DataSave(DEFAULT_INF[0], DEFAULT_INF[1], DEFAULT_INF[2]);
     }
     #endregion
 

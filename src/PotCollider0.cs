@@ -9,7 +9,7 @@ public sealed class PotCollider0 : PotCollider
     }
     protected override void PlaneEnter()
     {
-        if (!_potParent._isSplited)
+        if (!_potParent._isSplit)
         {
             _potParent.Split();
         }

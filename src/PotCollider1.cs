@@ -4,7 +4,7 @@ using System.Collections;
 public sealed class PotCollider1 : PotCollider
 {
     public Rigidbody _rigidbody { get; set; }
-    public bool _isSplited { get; set; } = false;
+    public bool _isSplit { get; set; } = false;
     private PotCount _potCount;
     private AudioSource _audioSource;
     private MeshRenderer _meshRenderer;
@@ -19,9 +19,9 @@ public sealed class PotCollider1 : PotCollider
     }
     protected override void PlaneEnter()
     {
-        if (!_isSplited)
+        if (!_isSplit)
         {
-            _isSplited = true;
+            _isSplit = true;
             GM.Instance.ScoreAdd(10);
             transform.SetParent(_potCount.transform);
             _potCount.PotCountCheck();

@@ -40,14 +40,14 @@ public sealed class PotCount : MonoBehaviour
         UIManager.Instance.PotUpdate(--_count);
         for (i = 0; i < _potParentArray.Length; i++)
         {
-            if (!_potParentArray[i]._isSplited)
+            if (!_potParentArray[i]._isSplit)
             {
                 return;
             }
         }
         for (i = 0; i < _potColliderArray.Length; i++)
         {
-            if (!_potColliderArray[i]._isSplited)
+            if (!_potColliderArray[i]._isSplit)
             {
                 return;
             }

@@ -3,7 +3,7 @@ using UnityEngine;
 public sealed class PotParent : MonoBehaviour
 {
     public Rigidbody _rigidbody { get; set; }
-    public bool _isSplited { get; set; } = false;
+    public bool _isSplit { get; set; } = false;
     private PotCount _potCount;
     private GameObject _potCollider;
     private PotSplit _potSplit;
@@ -19,7 +19,7 @@ public sealed class PotParent : MonoBehaviour
     }
     public void Split()
     {
-        _isSplited = true;
+        _isSplit = true;
         GM.Instance.ScoreAdd(10);
         transform.SetParent(_potCount.transform);
         _potCount.PotCountCheck();

@@ -8,9 +8,9 @@ public sealed class UIManager : MonoBehaviour
     private static UIManager _instance;
     public Transform _root { get; set; }
 
-    private const string START = "StarT";
+    private const string START = "GameStart";
     private const string OVER = "Over";
-    private const string STAGE_CREAR = "StageClear";
+    private const string STAGE_CLEAR = "StageClear";
     private const string EXTRA = "Extra";
     private const string ID0 = "0";
     private const string ID1 = "1";
@@ -49,7 +49,7 @@ public sealed class UIManager : MonoBehaviour
     private Text _bestScoreCount;
     private Text _scoreCount;
     private Text _bulletCount;
-    private Text _satageCount;
+    private Text _stageCount;
     private Text _potCount;
     private Text _extra;
     private Transform _clearT;
@@ -67,8 +67,8 @@ public sealed class UIManager : MonoBehaviour
     private readonly SpriteRenderer[] _weaponRendererArray = new SpriteRenderer[3];
 
     private UIBulletAdd _bulletAdd;
-    private List<UIScore> _uiSoreList0 = new List<UIScore>();
-    private List<UIScore> _uiSoreList1 = new List<UIScore>();
+    private List<UIScore> _uiScoreList0 = new List<UIScore>();
+    private List<UIScore> _uiScoreList1 = new List<UIScore>();
     private Vector3 _tempP;
     private Vector3 _tempS;
     private int i;
@@ -122,7 +122,7 @@ public sealed class UIManager : MonoBehaviour
         _bestScoreCount = _root.Find("Canvas/Button1/BestScoreCount").GetComponent<Text>();
         _scoreCount = _root.Find("Canvas/ScoreCount").GetComponent<Text>();
         _bulletCount = _root.Find("Canvas/Bullet/BulletCount").GetComponent<Text>();
-        _satageCount = _root.Find("Canvas/Stage/StageCount").GetComponent<Text>();
+        _stageCount = _root.Find("Canvas/Stage/StageCount").GetComponent<Text>();
         _potCount = _root.Find("Canvas/Bullet/PotCount").GetComponent<Text>();
         _extra = _root.Find("Canvas/Extra").GetComponent<Text>();
         _clearT = _root.Find("Canvas/Clear");
@@ -152,7 +152,7 @@ public sealed class UIManager : MonoBehaviour
         _bgSprite = _root.Find("BG").GetComponent<SpriteRenderer>();
         _planeSprite = _root.Find("PlaneMain").GetComponent<SpriteRenderer>();
 
-        _root.Find("Canvas/Text").GetComponentsInChildren(_uiSoreList0);//find all scorecount
+        _root.Find("Canvas/Text").GetComponentsInChildren(_uiScoreList0);//find all scorecount
         _bulletAdd = _root.Find("Canvas/BulletAdd").GetComponent<UIBulletAdd>();
 
         UIStart();
@@ -178,11 +178,11 @@ public sealed class UIManager : MonoBehaviour
             _buttonArray[17].transform.Find("Text").GetComponent<Text>().color = Color.white;
         }
 
-        AudioManager.Instance.Titel();
+        AudioManager.Instance.Title();
 
         GM.Instance._player._isReloading = true;
         StopAllCoroutines();
-        CancelInvoke(STAGE_CREAR);
+        CancelInvoke(STAGE_CLEAR);
 
         StartCoroutine(FPS());
         _failT.localScale = _clearT.localScale = Vector3.zero;
@@ -231,15 +231,15 @@ public sealed class UIManager : MonoBehaviour
 
     public void ScoreAdd(int addScore)
     {
-        _uiSoreList0[_uiSoreList0.Count - 1].Move(_scoreCount.transform.localPosition, addScore);
-        _uiSoreList1.Add(_uiSoreList0[_uiSoreList0.Count - 1]);
-        _uiSoreList0.Remove(_uiSoreList0[_uiSoreList0.Count - 1]);
+        _uiScoreList0[_uiScoreList0.Count - 1].Move(_scoreCount.transform.localPosition, addScore);
+        _uiScoreList1.Add(_uiScoreList0[_uiScoreList0.Count - 1]);
+        _uiScoreList0.Remove(_uiScoreList0[_uiScoreList0.Count - 1]);
     }
 
     public void UIScoreCollection(UIScore uiScore)
     {
-        _uiSoreList1.Remove(uiScore);
-        _uiSoreList0.Add(uiScore);
+        _uiScoreList1.Remove(uiScore);
+        _uiScoreList0.Add(uiScore);
     }
 
     public void ScoreUpdate(int count)
@@ -249,7 +249,7 @@ public sealed class UIManager : MonoBehaviour
 
     public void StageUpdate(int index)
     {
-        _satageCount.text = (index + 1).ToString();
+        _stageCount.text = (index + 1).ToString();
     }
 
     public void BulletAdd(int count)
@@ -279,7 +279,7 @@ public sealed class UIManager : MonoBehaviour
                 Button14();
             }
         };
-        _buttonArray[1]._method = () => { StopCoroutine(START); GM.Instance.DateClear(); GA(); StartCoroutine(START); };
+        _buttonArray[1]._method = () => { StopCoroutine(START); GM.Instance.DataClear(); GA(); StartCoroutine(START); };
         _buttonArray[2]._method = Button2;
 
         _buttonArray[3]._method = () => { SelectSkin(0); };
@@ -325,10 +325,10 @@ public sealed class UIManager : MonoBehaviour
         _gaDic.Add(BULLET_TYPE, GM.Instance._bulletType.ToString());
         Umeng.Analytics.Event(ID1, _gaDic);
 
-        AudioManager.Instance.Titel();
+        AudioManager.Instance.Title();
     }
 
-    private IEnumerator StarT()
+    private IEnumerator GameStart()
     {
         _buttonArray[0].gameObject.SetActive(false);
 
@@ -341,7 +341,7 @@ public sealed class UIManager : MonoBehaviour
             _moveArray[i].MoveStart(true, UI_MOVE_DEFAULT[i]);
         }
 
-        AudioManager.Instance.StarT();
+        AudioManager.Instance.GameStart();
 
         _tempP = Camera.main.transform.position;
 
@@ -376,7 +376,7 @@ public sealed class UIManager : MonoBehaviour
             Button14();
         }
 
-        GM.Instance.StageCreat(GM.Instance._inf[2]);
+        GM.Instance.StageCreate(GM.Instance._inf[2]);
 
         StopCoroutine(START);
     }
