@@ -9,13 +9,13 @@ public sealed class AudioManager : MonoBehaviour
 
     private const string TITLE_CHANGE = "TitleChange";
     private const int FPS = 20;
-    private const char C = 'C';
-    private const char G = 'G';
-    private const char M = 'M';
-    private const char P = 'P';
-    private const char W = 'W';
+    private const char CERAMICS = 'C';
+    private const char GLASS = 'G';
+    private const char METAL = 'M';
+    private const char PLASTIC = 'P';
+    private const char WOOD = 'W';
     private readonly AudioClip[][][] _potAudioClipArray = new AudioClip[2][][] { new AudioClip[5][], new AudioClip[5][] };
-    private float _volume = -.05f;
+    private float _volumeStep = -.05f;
     private AudioClip[] _bulletAudioClip;
     private AudioSource _title;
     private AudioSource _buttonAudio;
@@ -60,14 +60,14 @@ public sealed class AudioManager : MonoBehaviour
         }
         for (i = 0; i < FPS; i++)
         {
-            _title.volume -= _volume;
+            _title.volume -= _volumeStep;
             yield return null;
         }
         if (_title.volume == 0)
         {
             _title.Stop();
         }
-        _volume = -_volume;
+        _volumeStep = -_volumeStep;
         StopCoroutine(TITLE_CHANGE);
     }
 
@@ -112,30 +112,30 @@ public sealed class AudioManager : MonoBehaviour
         }
     }
 
-    public void PotAudioPlay(AudioSource audioSource, bool _isPlane)
+    public void PotAudioPlay(AudioSource audioSource, bool isPlane)
     {
         if (AudioSwitch())
         {
             switch (audioSource.name[0])
             {
-                case C:
-                    audioSource.clip = AudioClipGet(_isPlane, 0);
+                case CERAMICS:
+                    audioSource.clip = AudioClipGet(isPlane, 0);
                     break;
 
-                case G:
-                    audioSource.clip = AudioClipGet(_isPlane, 1);
+                case GLASS:
+                    audioSource.clip = AudioClipGet(isPlane, 1);
                     break;
 
-                case M:
-                    audioSource.clip = AudioClipGet(_isPlane, 2);
+                case METAL:
+                    audioSource.clip = AudioClipGet(isPlane, 2);
                     break;
 
-                case P:
-                    audioSource.clip = AudioClipGet(_isPlane, 3);
+                case PLASTIC:
+                    audioSource.clip = AudioClipGet(isPlane, 3);
                     break;
 
-                case W:
-                    audioSource.clip = AudioClipGet(_isPlane, 4);
+                case WOOD:
+                    audioSource.clip = AudioClipGet(isPlane, 4);
                     break;
             }
             audioSource.Play();

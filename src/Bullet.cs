@@ -16,13 +16,13 @@ public sealed class Bullet : MonoBehaviour
     private Transform _transform;
     private Rigidbody _rigidbody;
     private int i;
-    private char _6;
+    private char _type;
 
     private void Awake()
     {
         _transform = GetComponent<Transform>();
         _rigidbody = GetComponent<Rigidbody>();
-        _6 = name[6];
+        _type = name[6];
     }
 
     private void OnCollisionEnter(Collision collision)
@@ -57,7 +57,7 @@ public sealed class Bullet : MonoBehaviour
     {
         for (i = 0; i < 180; i++)
         {
-            if (_6 == _0 || _6 == _1 || _6 == _4)
+            if (_type == _0 || _type == _1 || _type == _4)
             {
                 _transform.Rotate(Vector3.up, 15);
             }

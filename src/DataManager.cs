@@ -9,7 +9,7 @@ public sealed class DataManager : MonoBehaviour
     public Sprite[] _bgArray { get; set; }
     public Sprite[] _planeArray { get; set; }
     public GameObject[] _bulletArray { get; set; }
-    public GameObject[] _pot { get; set; }
+    public GameObject[] _stagePrefabArray { get; set; }
     public AudioClip[] _bulletAudioClip { get; set; }
     public int _guide { get; set; }
     public int _skinType { get; set; }
@@ -34,7 +34,7 @@ public sealed class DataManager : MonoBehaviour
     private List<GameObject>[] _bulletBackList;
     private List<GameObject>[] _bulletUsedList;
     private int i;
-    private int j;
+    private int _escapeCount;
     private static DataManager _instance;
 
     private void Awake()
@@ -52,8 +52,8 @@ public sealed class DataManager : MonoBehaviour
         _planeArray = Resources.LoadAll<Sprite>("Plane");
         _bulletBackList = new List<GameObject>[_bulletArray.Length];
         _bulletUsedList = new List<GameObject>[_bulletArray.Length];
-        _pot = Resources.LoadAll<GameObject>("Stage");
-        _stageArray = new PotStage[_pot.Length][];
+        _stagePrefabArray = Resources.LoadAll<GameObject>("Stage");
+        _stageArray = new PotStage[_stagePrefabArray.Length][];
         _potAudioClipArray[0][0] = Resources.LoadAll<AudioClip>("Audio/Plane/Ceramics");
         _potAudioClipArray[0][1] = Resources.LoadAll<AudioClip>("Audio/Plane/Glass");
         _potAudioClipArray[0][2] = Resources.LoadAll<AudioClip>("Audio/Plane/Metal");
@@ -77,7 +77,7 @@ public sealed class DataManager : MonoBehaviour
     {
         if(Input.GetKey(KeyCode.Escape))
         {
-            if(j++ == 120)
+            if(_escapeCount++ == 120)
             {
                 PlayerPrefs.SetInt(GUIDE, 0);
                 PlayerPrefs.SetInt(SKIN_TYPE, 0);
@@ -93,7 +93,7 @@ public sealed class DataManager : MonoBehaviour
         }
         else
         {
-            j = 0;
+            _escapeCount = 0;
         }
     }
 

@@ -7,7 +7,7 @@ public sealed class GM : MonoBehaviour
     private GameObject _stage;
     private PotCount _potCount;
     private GameObject[] _bulletArray;
-    private GameObject[] _potArray;
+    private GameObject[] _stagePrefabArray;
     private GameObject _bullet;
     private List<GameObject>[] _bulletBackList;
     private List<GameObject>[] _bulletUsedList;
@@ -18,7 +18,7 @@ public sealed class GM : MonoBehaviour
     private int _lockCount;
 
     private int i;
-    private int j;
+    private int _escapeCount;
     private float k;
     private static GM _instance;
 
@@ -94,8 +94,8 @@ public sealed class GM : MonoBehaviour
         _bulletBackList = new List<GameObject>[_bulletArray.Length];
         _bulletUsedList = new List<GameObject>[_bulletArray.Length];
 
-        _potArray = Resources.LoadAll<GameObject>("Stage");
-        _stageArray = new PotStage[_potArray.Length][];
+        _stagePrefabArray = Resources.LoadAll<GameObject>("Stage");
+        _stageArray = new PotStage[_stagePrefabArray.Length][];
 
 
         for (i = 0; i < _bulletArray.Length; i++)
@@ -128,7 +128,7 @@ public sealed class GM : MonoBehaviour
         #region === test ===
         if (Input.GetKey(KeyCode.Escape))
         {
-            if (j++ == 120)
+            if (_escapeCount++ == 120)
             {
                 PlayerPrefs.SetInt(GUIDE, 0);
                 PlayerPrefs.SetInt(SKIN_TYPE, 0);
@@ -145,7 +145,7 @@ public sealed class GM : MonoBehaviour
         }
         else
         {
-            j = 0;
+            _escapeCount = 0;
         }
         #endregion
     }
@@ -184,7 +184,7 @@ public sealed class GM : MonoBehaviour
     {
         _stageIndex = stageIndex;
 
-        if (_potArray.Length > _stageIndex)
+        if (_stagePrefabArray.Length > _stageIndex)
         {
             if (_bestScore < _scoreCount)
             {
@@ -206,7 +206,7 @@ public sealed class GM : MonoBehaviour
                 UIManager.Instance.BulletAdd(_addBullet);
                 _addBullet += 2;
             }
-            _stage = Instantiate(_potArray[_stageIndex++], Vector3.zero, Quaternion.identity, _transform).gameObject;
+            _stage = Instantiate(_stagePrefabArray[_stageIndex++], Vector3.zero, Quaternion.identity, _transform).gameObject;
             _potCount = _stage.GetComponent<PotCount>();
         }
         else

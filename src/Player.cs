@@ -12,7 +12,7 @@ public sealed class Player : MonoBehaviour
     private RaycastHit _raycastHit;
     private EventSystem _eventSystem;
     private GraphicRaycaster _graphicRaycaster;
-    PointerEventData eventData;
+    private PointerEventData _eventData;
     private List<RaycastResult> _resultList = new List<RaycastResult>();
     private void Awake()
     {
@@ -48,13 +48,13 @@ public sealed class Player : MonoBehaviour
     }
     private bool CheckGuiRaycastObjects()
     {
-        eventData = new PointerEventData(_eventSystem)
+        _eventData = new PointerEventData(_eventSystem)
         {
             pressPosition = Input.mousePosition,
             position = Input.mousePosition
         };
         _resultList.Clear();
-        _graphicRaycaster.Raycast(eventData, _resultList);
+        _graphicRaycaster.Raycast(_eventData, _resultList);
         return 0 == _resultList.Count;
     }
 }

@@ -8,12 +8,12 @@ public sealed class PotParent : MonoBehaviour
     private GameObject _potCollider;
     private PotSplit _potSplit;
     private AudioSource _audioSource;
-    private const string _pot00 = "00", _pot01 = "01";
+    private const string POT_COLLIDER = "00", POT_SPLIT = "01";
     private void Awake()
     {
         _potCount = transform.parent.parent.GetComponent<PotCount>();
-        _potCollider = transform.Find(_pot00).gameObject;
-        _potSplit = transform.Find(_pot01).GetComponent<PotSplit>();
+        _potCollider = transform.Find(POT_COLLIDER).gameObject;
+        _potSplit = transform.Find(POT_SPLIT).GetComponent<PotSplit>();
         _rigidbody = _potCollider.GetComponent<Rigidbody>();
         _audioSource = GetComponent<AudioSource>();
     }

@@ -9,7 +9,7 @@ public sealed class PotSplit : MonoBehaviour
     private Vector3 _tempF;
     private int i;
     private const string HIDE = "Hide";
-    private const float _force = 5f;
+    private const float FORCE = 5f;
     private void Awake()
     {
         _rigidbodyArray = GetComponentsInChildren<Rigidbody>();
@@ -24,21 +24,21 @@ public sealed class PotSplit : MonoBehaviour
             for (int a = 0; a < _rigidbodyArray.Length; a++)
             {
                 _rigidbodyArray[a].isKinematic = false;
-                _tempF.y = Random.Range(-_force, _force);
-                _tempF.z = Random.Range(-_force, _force);
+                _tempF.y = Random.Range(-FORCE, FORCE);
+                _tempF.z = Random.Range(-FORCE, FORCE);
                 _rigidbodyArray[a].AddForce(_tempF);
             }
         }
     }
     private IEnumerator Hide()
     {
-        Color _tempC = _meshRendererArray[0].material.color;
+        Color color = _meshRendererArray[0].material.color;
         for (int j = 0; j < 100; j++)
         {
-            _tempC.a -= .01f;
+            color.a -= .01f;
             for (i = 0; i < _meshRendererArray.Length; i++)
             {
-                _meshRendererArray[i].material.color = _tempC;
+                _meshRendererArray[i].material.color = color;
             }
             yield return null;
         }

@@ -8,7 +8,7 @@ public sealed class UIMove : MonoBehaviour
     private bool _isX;
     private int i;
     private const int FPS = 5;
-    private const string _movement = "Movement";
+    private const string MOVEMENT = "Movement";
     private void Awake()
     {
         _transform = GetComponent<Transform>();
@@ -16,8 +16,8 @@ public sealed class UIMove : MonoBehaviour
     public void MoveStart(bool isX, float target)
     {
         _isX = isX;
-        StopCoroutine(_movement);
-        StartCoroutine(_movement, target);
+        StopCoroutine(MOVEMENT);
+        StartCoroutine(MOVEMENT, target);
     }
     private IEnumerator Movement(float target)
     {
@@ -45,6 +45,6 @@ public sealed class UIMove : MonoBehaviour
             _tempP.y = target;
         }
         _transform.localPosition = _tempP;
-        StopCoroutine(_movement);
+        StopCoroutine(MOVEMENT);
     }
 }
