@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.EventSystems;
 
-public sealed class ButtonScale : ButtonEnhanced, IPointerClickHandler
+public sealed class ButtonScale : ButtonEnhanced
 {
     private Transform _transform;
     private const string BUTTON = "Button";

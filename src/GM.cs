@@ -206,7 +206,7 @@ public sealed class GM : MonoBehaviour
                 UIManager.Instance.BulletAdd(_addBullet);
                 _addBullet += 2;
             }
-            _stage = Instantiate(_stagePrefabArray[_stageIndex++], Vector3.zero, Quaternion.identity, _transform).gameObject;
+            _stage = Instantiate(_stagePrefabArray[_stageIndex++], Vector3.zero, Quaternion.identity, _transform);
             _potCount = _stage.GetComponent<PotCount>();
         }
         else
@@ -285,7 +285,7 @@ public sealed class GM : MonoBehaviour
     public void BulletScoreReset()
     {
         UIManager.Instance.BulletUpdate(_bulletCount = _inf[0]);
-        UIManager.Instance.ScoreUpdate(_scoreCount = Instance._inf[1]);
+        UIManager.Instance.ScoreUpdate(_scoreCount = _inf[1]);
     }
 
     public void ScoreUpdate()

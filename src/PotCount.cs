@@ -56,7 +56,7 @@ public sealed class PotCount : MonoBehaviour
     }
     public float Once()
     {
-        k = (float)_onceCount / (float)_maxCount;
+        k = (float)_onceCount / _maxCount;
         _onceCount = 0;
         return k;
     }

@@ -4,14 +4,12 @@ public sealed class Root : MonoBehaviour
 {
     private const string UMENG_ID = "YOUR_UMENG_APP_KEY", TALKING_DATA_ID = "YOUR_TALKINGDATA_APP_ID", APP_FLYER_ID = "YOUR_APPSFLYER_DEV_KEY", PACKAGE_NAME = "com.ElreTor.HitTheJar";
     private Transform _transform;
-    private static string appkey;
     private void Awake()
     {
         DontDestroyOnLoad(this);
         _transform = GetComponent<Transform>();
         // Umeng
-        appkey = UMENG_ID;
-        Umeng.Analytics.StartWithAppKeyAndChannelId(appkey, "Google Play");
+        Umeng.Analytics.StartWithAppKeyAndChannelId(UMENG_ID, "Google Play");
         Umeng.Analytics.SetLogEnabled(false);
         // TalkingData
         TalkingDataGA.OnStart(TALKING_DATA_ID, "TalkingData");

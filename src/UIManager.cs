@@ -423,8 +423,7 @@ public sealed class UIManager : MonoBehaviour
         }
         _reflectionArray[skinType].SetActive(true);
 
-        Color color = _tableColor[skinType];
-        _tableMeshRendererArray[2].material.color = _tableMeshRendererArray[0].material.color = color;
+        _tableMeshRendererArray[2].material.color = _tableMeshRendererArray[0].material.color = _tableColor[skinType];
         _tableMeshRendererArray[1].material = _tableMaterialArray[skinType];
 
         for (i = 0; i < _weaponRendererArray.Length; i++)

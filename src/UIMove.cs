@@ -22,7 +22,7 @@ public sealed class UIMove : MonoBehaviour
     private IEnumerator Movement(float target)
     {
         _tempP = _transform.localPosition;
-        float range = _isX ? (target - _transform.localPosition.x) / 5 : (target - _transform.localPosition.y) / 5;
+        float range = _isX ? (target - _transform.localPosition.x) / FPS : (target - _transform.localPosition.y) / FPS;
         for (i = 0; i < FPS; i++)
         {
             if (_isX)

@@ -22,8 +22,8 @@ public class UIScore : MonoBehaviour
         _tempP = _defaultPosition;
         _tempP.x += Random.Range(-250, 251);
         _transform.localPosition = _tempP;
-        _x = (target.x - _tempP.x) / 30;
-        _y = (target.y - _tempP.y) / 30;
+        _x = (target.x - _tempP.x) / FPS;
+        _y = (target.y - _tempP.y) / FPS;
         _score = score;
         _text.text = "+" + _score;
         _text.color = Color.white;
